@@ -1,6 +1,4 @@
 using NAudio;
-using NAudio.Lame;
-using NAudio.Wasapi;
 using NAudio.Wave;
 using System;
 using System.IO;

@@ -12,13 +12,9 @@ using System.Threading;
 using System.Windows;
 using static Seeker.Core.DevManager;
 using static Tiger.bas.DspParams;
-using Seeker.Core.DSPValueSendConf;
 using System.Windows.Controls;
 using static Seeker.Configuration.LanguageConfig;
-using static Tiger.bas.Core.Topo_S;
-using SeekerBase;
 using System.Reflection;
-using Seeker.Gd.global;
 using System.Windows.Media.TextFormatting;
 using System.Runtime.Remoting.Messaging;
 

@@ -234,6 +234,7 @@ namespace Seeker.Views.View
         {
             RadioButton radio = (RadioButton)sender;
             dsp_peq.GdCurrentEqIndex = int.Parse(radio.Tag.ToString());
+            MainViewMode.GdCurrentEqIndex = dsp_peq.GdCurrentEqIndex;
             Tiger.bas.DspParams.Equalizer_P peq = MainViewMode.EQUALIZER;
             GetData(peq);
         }

@@ -52,6 +52,32 @@ namespace Seeker.Views.View
             this.btn_stop_record.PreviewMouseLeftButtonDown += this.Btn_stop_record_PreviewMouseLeftButtonDown;
             Core.NAudioRecordHelper.RecordingChanged += this.RecordingChanged;
             this.cobox_format.SelectionChanged += this.Cobox_format_SelectionChanged;
+            this.chk_start_suspend.Checked += this.Chk_start_suspend_Checked;
+            this.chk_start_suspend.Unchecked += this.Chk_start_suspend_Checked;
+        }
+
+        /// <summary>
+        /// 开始、暂停或继续录音
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void Chk_start_suspend_Checked(object sender, RoutedEventArgs e)
+        {
+            if (this.chk_start_suspend.IsChecked != true)
+            {
+                Core.NAudioRecordHelper.IsPaused = true;
+            }
+            else if (Core.NAudioRecordHelper.IsRecording)
+            {
+                Core.NAudioRecordHelper.IsPaused = false;
+            }
+            else
+            {
+                // An empty name gives the start time, e.g. 20260101093000.wav.
+                string name = string.IsNullOrWhiteSpace(this.txt_file_name.Text) ? DateTime.Now.ToString("yyyyMMddHHmmss") : this.txt_file_name.Text;
+                Core.NAudioRecordHelper.StartRecordAudio(SysConfiguration.RecordPath + "\\" + name + (Core.NAudioRecordHelper.FileFarmat == 1 ? ".mp3" : ".wav"));
+                this.chk_start_suspend.IsChecked = Core.NAudioRecordHelper.IsRecording;
+            }
         }
 
         /// <summary>
@@ -63,6 +89,7 @@ namespace Seeker.Views.View
         {
             // Index 1 is MP3, following the item order in the XAML. Bit depth is hidden for MP3
             // and shown again for WAV.
+            Core.NAudioRecordHelper.FileFarmat = this.cobox_format.SelectedIndex;
             if (this.cobox_format.SelectedIndex == 1)
             {
                 this.lbl_bitdeep.Visibility = Visibility.Collapsed;
@@ -102,6 +129,10 @@ namespace Seeker.Views.View
             // depth, format and path cannot change mid-recording.
             this.grid_record_set.Opacity = Core.NAudioRecordHelper.IsRecording ? 0.65 : 1;
             this.grid_record_set.IsEnabled = !Core.NAudioRecordHelper.IsRecording;
+            if (!Core.NAudioRecordHelper.IsRecording)
+            {
+                this.chk_start_suspend.IsChecked = false;
+            }
         }
 
         /// <summary>
