@@ -261,7 +261,7 @@ namespace Seeker.Core
             if (_dispatcher == null || _dispatcher.CheckAccess())
                 action();
             else
-                _dispatcher.Invoke(action);
+                _dispatcher.Invoke(DispatcherPriority.Normal, action);
         }
 
         /// <summary>
