@@ -304,7 +304,7 @@ namespace Seeker.CustomControl
                 }
                 else if (ans_mode == 1)
                 {
-                    lbl_ans.Content = LanguageConfig.Website[LanguageConfig.Code];
+                    lbl_ans.Content = LanguageConfig.Light[LanguageConfig.Code];
                 }
                 else if (ans_mode == 2)
                 {
