@@ -251,6 +251,16 @@ namespace Seeker
 
         private void MainViewMode_ViewIndexChanged(object sender, EventArgs e)
         {
+            // The view whose Tag is the new index shows; on the way home the last one stays while
+            // the panel slides away.
+            if (Views.MainViewMode.MainViewMode.ViewIndex != 0)
+            {
+                foreach (UIElement child in grid_menu.Children)
+                {
+                    if (child is UserControl view)
+                        view.Visibility = view.Tag.ToString() == Views.MainViewMode.MainViewMode.ViewIndex.ToString() ? Visibility.Visible : Visibility.Collapsed;
+                }
+            }
             ShowChildView();
             // The title bar shows for the home, scene, setting and about views (0 to 3) and for
             // reset (9). It is hidden for 8 and 10.

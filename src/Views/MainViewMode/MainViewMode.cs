@@ -183,7 +183,7 @@ namespace Seeker.Views.MainViewMode
         /// <summary>
         /// 是否存在自定义
         /// </summary>
-        public static bool IsHaveCustom = false;
+        public static bool IsHaveCustom = true;
 
         /// <summary>
         /// 视图切换索引

@@ -2,6 +2,7 @@ using Seeker.Configuration;
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace Seeker.Views.View
 {
@@ -18,6 +19,34 @@ namespace Seeker.Views.View
         private void initEventHandle()
         {
             LanguageConfig.LanguageChanged += LanguageChanged;
+            MainViewMode.MainViewMode.StaticPropertyChanged += MainViewMode_StaticPropertyChanged;
+            MarkToneMode();
+        }
+
+        /// <summary>
+        /// Picks the tone: 2, 3, 4 near and 5, 6, 7 far.
+        /// </summary>
+        private void Tone_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            MainViewMode.MainViewMode.ToneMode = int.Parse(((Label)sender).Tag.ToString()) + (MainViewMode.MainViewMode.IsMicFar ? 3 : 0);
+        }
+
+        private void MainViewMode_StaticPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(MainViewMode.MainViewMode.ToneMode))
+                MarkToneMode();
+        }
+
+        /// <summary>
+        /// 标记当前音色
+        /// </summary>
+        private void MarkToneMode()
+        {
+            foreach (Label label in new[] { lbl_low, lbl_nartrue, lbl_bright })
+            {
+                int tone = int.Parse(label.Tag.ToString());
+                label.FontWeight = MainViewMode.MainViewMode.ToneMode == tone || MainViewMode.MainViewMode.ToneMode == tone + 3 ? FontWeights.Bold : FontWeights.Normal;
+            }
         }
         /// <summary>
         /// Unchecked shows Near and checked shows Far, so the unchecked state stands for a near

@@ -69,7 +69,7 @@ namespace Seeker.Views.View
         /// <param name="e"></param>
         private void Btn_Set_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Tag in the XAML holds the target view index: 1 compressor, 2 ducker, 3 limiter, 4
+            // Tag in the XAML holds the target view index: 4 compressor, 5 ducker, 6 limiter, 7
             // equaliser. int.Parse throws if a Tag is not a number, and a sender that is not a
             // Button gives a NullReferenceException. The XAML wires this to
             // PreviewMouseLeftButtonUp despite the name.
