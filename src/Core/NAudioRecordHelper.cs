@@ -77,7 +77,7 @@ namespace Seeker.Core
                 int rate = Views.MainViewMode.MainViewMode.InRate == 1 ? 48000 : 44100;
                 int bits = FileFarmat == 0 && Views.MainViewMode.MainViewMode.InDepth == 1 ? 24 : 16;
                 recordPath = filePath;
-                wavPath = FileFarmat == 1 ? filePath + ".tmp.wav" : filePath;
+                wavPath = FileFarmat == 1 ? filePath + ".tmp" : filePath;
                 waveIn = new WaveInEvent { WaveFormat = new WaveFormat(rate, bits, 2) };
                 waveIn.DataAvailable += WaveIn_DataAvailable;
                 waveIn.RecordingStopped += WaveIn_RecordingStopped;

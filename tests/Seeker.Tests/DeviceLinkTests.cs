@@ -127,6 +127,14 @@ namespace Seeker.Tests
             Assert.Equal(0.0, MainViewMode.CompThreshold);
             Assert.Equal(new[] { "reset compressor" }, Sent().Skip(before));
 
+            MainViewMode.DuckerGain = 10;
+            Assert.True(MainViewMode.DuckerState);
+            before = Sent().Count;
+            MainViewMode.ResetDspParamter.Invoke(DevManager.ResetParamterType.DuckerReset, null);
+            Assert.Equal(40.0, MainViewMode.DuckerGain);
+            Assert.False(MainViewMode.DuckerState);
+            Assert.Equal(new[] { "reset ducking" }, Sent().Skip(before));
+
             MainViewMode.GainValue = 30;
             before = Sent().Count;
             MainViewMode.ResetDspParamter.Invoke(DevManager.ResetParamterType.FactoryReset, null);

@@ -10,6 +10,12 @@ namespace Seeker.Tests
     {
         private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
 
+        public override void Dispose()
+        {
+            base.Dispose();
+            Directory.Delete(folder, true);
+        }
+
         private string Reload()
         {
             SceneConfiguration.SceneInfoList.Clear();

@@ -73,7 +73,7 @@ namespace Seeker.Tests
             return SentReports().ConvertAll(r => Encoding.ASCII.GetString(r, 1, 64).TrimEnd('\0'));
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             USBHID.Instance.CloseUSBHid();
             DevManager.IsConnected = false;
