@@ -12,12 +12,14 @@ namespace Seeker.Tests
             MainViewMode.EQUALIZER = MainViewMode.Equalizer_s[0];
             MainViewMode.GdCurrentEqIndex = 2;
             var band = MainViewMode.Equalizer_s[0].EQFilter[2];
+            band.Freq.Value = 12505;
+            band.QValue.Value = 141;
             band.Gain.Value = 0;
             OpenDevice();
 
             band.Gain.Value = -35;
 
-            Assert.Equal(new[] { $"setBlock 11 0 2 {band.Freq.Value / 10f} -3.5 {band.QValue.Value / 100f}" }, Sent());
+            Assert.Equal(new[] { "setBlock 11 0 2 1250.5 -3.5 1.41" }, Sent());
         }
 
         [Fact]
