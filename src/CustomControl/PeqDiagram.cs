@@ -78,13 +78,14 @@ namespace Seeker.CustomControl
         }
 
         /// <summary>
-        /// Response in dB of one RBJ peaking filter at frequency f.
+        /// Sets the RBJ peaking-filter coefficients of one band; false for a band that does not
+        /// act (bypassed, no frequency or no Q).
         /// </summary>
-        private double PeakingResponse(Filter filter, double f)
+        private bool SetPeakingCoefficients(Filter filter)
         {
             q_factor = filter.QValue.Value / 100.0;
             if (filter.ByPass.Value || q_factor <= 0 || filter.Freq.Value == 0)
-                return 0;
+                return false;
             gain_lin = Math.Pow(10, filter.Gain.Value / 10.0 / 40.0);
             omega_c = TWO_PI * (filter.Freq.Value / 10.0) / fs;
             sin_omega_c = Math.Sin(omega_c);
@@ -96,7 +97,14 @@ namespace Seeker.CustomControl
             a0 = 1 + alpha / gain_lin;
             a1 = -2 * cos_omega_c;
             a2 = 1 - alpha / gain_lin;
+            return true;
+        }
 
+        /// <summary>
+        /// Response in dB at frequency f of the filter whose coefficients are set.
+        /// </summary>
+        private double PeakingResponse(double f)
+        {
             double w = TWO_PI * f / fs;
             real1 = b0 + b1 * Math.Cos(w) + b2 * Math.Cos(2 * w);
             imag1 = -(b1 * Math.Sin(w) + b2 * Math.Sin(2 * w));
@@ -122,17 +130,25 @@ namespace Seeker.CustomControl
 
             // One curve point per pixel column from the left margin to 20 kHz.
             int count = (int)(GetX(20000) - BgMargin.Left) + 1;
+            double[] freqs = new double[count];
+            double[] db = new double[count];
+            for (int i = 0; i < count; i++)
+            {
+                freqs[i] = GetF(BgMargin.Left + i);
+            }
+            foreach (Filter filter in PeqParam.EQFilter)
+            {
+                if (!SetPeakingCoefficients(filter))
+                    continue;
+                for (int i = 0; i < count; i++)
+                {
+                    db[i] += PeakingResponse(freqs[i]);
+                }
+            }
             LinePoints = new Point[count];
             for (int i = 0; i < count; i++)
             {
-                double x = BgMargin.Left + i;
-                double f = GetF(x);
-                double db = 0;
-                foreach (Filter filter in PeqParam.EQFilter)
-                {
-                    db += PeakingResponse(filter, f);
-                }
-                LinePoints[i] = new Point(x, GetY(Math.Max(MinDb, Math.Min(MaxDb, db))));
+                LinePoints[i] = new Point(BgMargin.Left + i, GetY(Math.Max(MinDb, Math.Min(MaxDb, db[i]))));
             }
             drawingContext.DrawGeometry(null, new Pen(ConncteLineColor, ConncteLineWidth), GetConnectLineGeometry());
 
