@@ -1,7 +1,6 @@
 using Seeker.USBLib;
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -290,6 +289,14 @@ namespace Seeker.Core
             {
                 SendValueToDevice(query);
             }
+            GetDspBlocks();
+        }
+
+        /// <summary>
+        /// Asks for DSP blocks 0 to 10; block 9 is skipped, and UsbData_Process has no case for it.
+        /// </summary>
+        public static void GetDspBlocks()
+        {
             for (int d = 0; d < 11; d++)
             {
                 if (d != 9)

@@ -1979,12 +1979,7 @@ namespace Seeker.Views.MainViewMode
                     if (DspMode == 1)
                     {
                         DevManager.SendValueToDevice($"{CommadMsgType.dspMode.ToString()} {DspMode}");
-                        // Block index 9 is skipped in the refresh loop.
-                        for (int d = 0; d < 11; d++)
-                        {
-                            if (d != 9)
-                                DevManager.SendValueToDevice($"{CommadMsgType.getBlock.ToString()} {d}");
-                        }
+                        DevManager.GetDspBlocks();
                     }
                     else
                         DevManager.SendValueToDevice($"{CommadMsgType.dspMode.ToString()} {ToneMode}");
