@@ -546,11 +546,7 @@ namespace Seeker.Configuration
                 {
                     MainViewMode.EQMode = int.Parse(xnl.SelectSingleNode(ParameterName.EQMode.ToString()).InnerText);
                     Thread.Sleep(5);
-                    MainViewMode.LimByPass = bool.Parse(xnl.SelectSingleNode(ParameterName.LimByPass.ToString()).InnerText);
-                    Thread.Sleep(5);
                     MainViewMode.NoisegateState = bool.Parse(xnl.SelectSingleNode(ParameterName.NoisegateState.ToString()).InnerText);
-                    Thread.Sleep(5);
-                    MainViewMode.DuckerState = bool.Parse(xnl.SelectSingleNode(ParameterName.DuckerState.ToString()).InnerText);
                     Thread.Sleep(5);
                     MainViewMode.AnsLever = int.Parse(xnl.SelectSingleNode(ParameterName.AnsLever.ToString()).InnerText);
                     Thread.Sleep(5);
@@ -564,11 +560,15 @@ namespace Seeker.Configuration
                     Thread.Sleep(5);
                     MainViewMode.DuckerGain = double.Parse(xnl.SelectSingleNode(ParameterName.DuckerGain.ToString()).InnerText);
                     Thread.Sleep(5);
+                    MainViewMode.DuckerState = bool.Parse(xnl.SelectSingleNode(ParameterName.DuckerState.ToString()).InnerText);
+                    Thread.Sleep(5);
                     MainViewMode.LimiterStartTime = double.Parse(xnl.SelectSingleNode(ParameterName.LimiterStartTime.ToString()).InnerText);
                     Thread.Sleep(5);
                     MainViewMode.LimiterReleaseTime = double.Parse(xnl.SelectSingleNode(ParameterName.LimiterReleaseTime.ToString()).InnerText);
                     Thread.Sleep(5);
                     MainViewMode.LimiterThreshold = double.Parse(xnl.SelectSingleNode(ParameterName.LimiterThreshold.ToString()).InnerText);
+                    Thread.Sleep(5);
+                    MainViewMode.LimByPass = bool.Parse(xnl.SelectSingleNode(ParameterName.LimByPass.ToString()).InnerText);
                     Thread.Sleep(5);
                     MainViewMode.CompStartTime = double.Parse(xnl.SelectSingleNode(ParameterName.CompStartTime.ToString()).InnerText);
                     Thread.Sleep(5);

@@ -1,3 +1,4 @@
+using NAudio.MediaFoundation;
 using NAudio.Wave;
 using System;
 using System.IO;
@@ -120,6 +121,7 @@ namespace Seeker.Core
             {
                 try
                 {
+                    MediaFoundationApi.Startup();
                     using (WaveFileReader reader = new WaveFileReader(wavPath))
                     {
                         MediaFoundationEncoder.EncodeToMp3(reader, recordPath);

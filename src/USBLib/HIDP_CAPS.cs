@@ -12,9 +12,10 @@ namespace Seeker.USBLib
         public ushort UsagePage;
         public ushort InputReportByteLength;
         public ushort OutputReportByteLength;
+        public ushort FeatureReportByteLength;
         /// <summary>
         /// The 0x11 reserved ushorts sit inline as 34 bytes, so NumberLinkCollectionNodes lands at
-        /// byte offset 8 + 34 = 42. Changing the count shifts every later field.
+        /// byte offset 10 + 34 = 44. Changing the count shifts every later field.
         /// </summary>
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 0x11)]
         public ushort[] Reserved;

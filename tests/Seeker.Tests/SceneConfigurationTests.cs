@@ -69,5 +69,27 @@ namespace Seeker.Tests
             Assert.Equal(new[] { 15000, -60, 141 }, new[] { (int)band.Freq.Value, band.Gain.Value, band.QValue.Value });
             Assert.Contains("setBlock 00 25", Sent());
         }
+
+        [Fact]
+        public void AppliedPresetKeepsLimiterAndDuckerOff()
+        {
+            SceneConfiguration.PathUrl = Path.Combine(folder, "SceneConfig.xml");
+            Reload();
+            MainViewMode.DspMode = 1;
+            MainViewMode.InitLimiter();
+            MainViewMode.InitDucker();
+            SceneConfiguration.AddSceneConfig("Quiet");
+            string key = Reload();
+
+            MainViewMode.LimiterThreshold = -12;
+            MainViewMode.DuckerGain = 35;
+            OpenDevice();
+            SceneConfiguration.DownLoadFile(key);
+
+            Assert.False(MainViewMode.LimByPass);
+            Assert.False(MainViewMode.DuckerState);
+            Assert.Equal("setBlock 01 0", Sent().Last(c => c.StartsWith("setBlock 01 ")));
+            Assert.Equal("setBlock 05 0", Sent().Last(c => c.StartsWith("setBlock 05 ")));
+        }
     }
 }
