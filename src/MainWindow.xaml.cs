@@ -497,8 +497,10 @@ namespace Seeker
             doubleAnimation.Duration = new Duration(TimeSpan.FromSeconds(0.35));
             // From is set explicitly, so a slide interrupted midway jumps to full height or to 0
             // before animating.
-            doubleAnimation.From = Views.MainViewMode.MainViewMode.ViewIndex == 0 ? this.Height : 0;
-            doubleAnimation.To = Views.MainViewMode.MainViewMode.ViewIndex == 0 ? 0 : this.Height;
+            // The panel ends at the height of the area under the title bar that holds it.
+            double height = ((FrameworkElement)grid_child.Parent).ActualHeight;
+            doubleAnimation.From = Views.MainViewMode.MainViewMode.ViewIndex == 0 ? height : 0;
+            doubleAnimation.To = Views.MainViewMode.MainViewMode.ViewIndex == 0 ? 0 : height;
             grid_child.BeginAnimation(HeightProperty, doubleAnimation);
         }
 
