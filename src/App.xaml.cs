@@ -75,7 +75,7 @@ namespace Seeker
             }
             catch (Exception)
             {
-                Core.PLogs.Error(e.Exception.TargetSite.ToString(), e.Exception.Message);
+                Core.PLogs.Error(e.Exception.TargetSite?.ToString(), e.Exception.Message);
             }
         }
 
@@ -95,7 +95,7 @@ namespace Seeker
                 }
                 catch (Exception)
                 {
-                    Core.PLogs.Error(ex.TargetSite.ToString(), ex.Message);
+                    Core.PLogs.Error(ex.TargetSite?.ToString(), ex.Message);
                 }
             }
         }

@@ -702,7 +702,7 @@ namespace Seeker.Configuration
 
                 #region 创建数据节点
                 XmlElement presetelem = xmlDoc.CreateElement(ParameterName.SceneInfo.ToString());
-                presetelem.SetAttribute(ParameterName.PresetKey.ToString(), DateTime.Now.ToString("yyyyMMddhhMMss"));
+                presetelem.SetAttribute(ParameterName.PresetKey.ToString(), DateTime.Now.ToString("yyyyMMddHHmmss"));
                 XmlElement presetnamenode = xmlDoc.CreateElement(ParameterName.PresetName.ToString());
                 string pname = string.Empty;
                 if (sv.SafeFileName.Contains("."))

@@ -301,7 +301,7 @@ namespace Seeker.CustomControl
             set
             {
                 this._horMarkValues = value;
-                NotifyChanged("ForMarkValues");
+                NotifyChanged("HorMarkValues");
             }
         }
 
@@ -318,11 +318,11 @@ namespace Seeker.CustomControl
         public Rect GetValueDrawRect()
         {
             // Leaves a 5 px gap between the label column and the grid. The width also loses one
-            // radius on the right for edge control points, and the height loses one text line for
-            // the frequency labels.
+            // radius on the right for edge control points, and the height loses the top margin and
+            // one text line for the frequency labels.
             double xMargin = this.GetMarginLeftAndTopPonit().X + 5;
             double yMargin = this.GetMarginLeftAndTopPonit().Y;
-            return new Rect(xMargin, yMargin, this.ActualWidth - xMargin - this.CtrlPointRadius, ActualHeight - this.MeasureTextHeight());
+            return new Rect(xMargin, yMargin, this.ActualWidth - xMargin - this.CtrlPointRadius, ActualHeight - yMargin - this.MeasureTextHeight());
         }
 
         public void DrawMarkAndMarkLines(DrawingContext drawingContext, Rect ValueRect,int offSet=2)

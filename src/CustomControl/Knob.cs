@@ -29,7 +29,7 @@ namespace Seeker.CustomControl
         "BackImage", typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
 
         public static readonly DependencyProperty BaseImageProperty = DependencyProperty.Register(
-        "BaseImage", typeof(System.Windows.Media.Imaging.BitmapImage), typeof(Knob), new PropertyMetadata(null));
+        "BaseImage", typeof(ImageSource), typeof(Knob), new PropertyMetadata(null));
 
         public static readonly DependencyProperty DefaultProperty = DependencyProperty.Register(
         "Default", typeof(double), typeof(Knob), new PropertyMetadata(100.0));
@@ -261,9 +261,9 @@ namespace Seeker.CustomControl
             set { SetValue(TitleVisibilityProperty, value); }
         }
 
-        public System.Windows.Media.Imaging.BitmapImage TurnImage
+        public ImageSource TurnImage
         {
-            get { return (System.Windows.Media.Imaging.BitmapImage)GetValue(TurnImageProperty); }
+            get { return (ImageSource)GetValue(TurnImageProperty); }
             set { SetValue(TurnImageProperty, value); }
         }
 
@@ -431,22 +431,22 @@ namespace Seeker.CustomControl
             double tDis = this.Maximum - this.Minimum;
             if (tDis <= 0)
                 return 0;
-            var areaLength = 2 * this.Width;
+            var areaLength = 2 * this.ActualWidth;
             var movementSum = -my;
             return (movementSum / areaLength) * tDis;
         }
 
         /// <summary>
         /// Moving right or up raises the value. Example: Width 100 and range 0 to 100, a drag of 20
-        /// right and 10 up gives (10 + 20) / 200 * 100 = 15. Dragging twice the Width sweeps the
-        /// whole range. Width must be set explicitly, because it is NaN unless set.
+        /// right and 10 up gives (10 + 20) / 200 * 100 = 15. Dragging twice the rendered width
+        /// sweeps the whole range.
         /// </summary>
         private double GetMoveValue(double mx, double my)
         {
             var tDis = this.Maximum - this.Minimum;
             if (tDis <= 0)
                 return 0;
-            var areaLength = 2 * this.Width;
+            var areaLength = 2 * this.ActualWidth;
             var movementSum = -my + mx;
             return (movementSum / areaLength) * tDis;
         }

@@ -205,7 +205,7 @@ namespace Seeker.CustomControl
 
 
             // The background image is picked by IsDefault and stretched over the whole control.
-            if (this.BackgroundImageSource != null)
+            if ((IsDefault ? BackgroundImageSource : this.BackgroundImageSource2) != null)
                 drawingContext.DrawImage(IsDefault ? BackgroundImageSource : this.BackgroundImageSource2,
                     new Rect
                     {
@@ -323,9 +323,9 @@ namespace Seeker.CustomControl
                 double y = Math.Abs(Value - Minimun) * perH;
 
                 // Example: PixelHeight 300 at half range gives y = 150. DownToUp keeps rows 150 to
-                // 299, the bottom half.
+                // 299, the bottom half; UpToDown keeps rows 0 to 149, the top half.
                 int rect_y = Orientation == orientation.DownToUp ? (int)(tempImg.PixelHeight - y) : 0;
-                int rect_height = Orientation == orientation.DownToUp ? (int)y : (int)(tempImg.PixelHeight - y);
+                int rect_height = (int)y;
                 // An empty level gives a zero height, and CroppedBitmap cannot take an empty
                 // rectangle.
                 if (rect_height == 0)
@@ -336,7 +336,7 @@ namespace Seeker.CustomControl
 
                 return new CroppedBitmap(tempImg, new Int32Rect(
                        0,
-                       rect_y > 0 ? rect_y : 0, (int)this.ActualWidth,
+                       rect_y > 0 ? rect_y : 0, tempImg.PixelWidth,
                        rect_height > tempImg.PixelHeight ? tempImg.PixelHeight : rect_height));
             }
             else

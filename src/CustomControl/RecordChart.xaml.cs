@@ -114,7 +114,7 @@ namespace Seeker.CustomControl
 
             if (LineData.Count > 1)
             {
-                for (int i = 0; i < LineData.Count - 2; i++)
+                for (int i = 0; i < LineData.Count - 1; i++)
                 {
                     drawingContext.DrawLine(new Pen(new SolidColorBrush((Color)ColorConverter.ConvertFromString("#238bcd")), 1), LineData[i], LineData[i + 1]);
                 }

@@ -1,7 +1,9 @@
 using Seeker.Core;
+using Seeker.USBLib;
 using Seeker.Views.MainViewMode;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.InteropServices;
 using Xunit;
 
 namespace Seeker.Tests
@@ -100,6 +102,15 @@ namespace Seeker.Tests
             Assert.Equal("--", MainViewMode.Fireware);
             Assert.Equal(0, MainViewMode.GainValue);
             Assert.Equal(15, MainViewMode.MixerValue);
+        }
+
+        [Fact]
+        public void HidCapsMatchTheNativeLayout()
+        {
+            // HidP_GetCaps fills 64 bytes, and the counts start after 10 length bytes and 34
+            // reserved ones.
+            Assert.Equal(64, Marshal.SizeOf(typeof(HIDP_CAPS)));
+            Assert.Equal(44, (int)Marshal.OffsetOf(typeof(HIDP_CAPS), "NumberLinkCollectionNodes"));
         }
 
         [Fact]

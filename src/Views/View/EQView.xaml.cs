@@ -399,7 +399,7 @@ namespace Seeker.Views.View
                         return;
                     }
                 }
-                if (Regex.IsMatch(e.Text, @"[^\d+\.{0,1}\d+]+"))
+                if (Regex.IsMatch(e.Text, @"[^\d\.]+"))
                 {
                     e.Handled = true;
                     return;

@@ -186,12 +186,12 @@ namespace Seeker.Views.View
         private void Btn_List_Checked(object sender, RoutedEventArgs e)
         {
             // The list is rebuilt from disk each time it opens. Both the panel and Records are
-            // cleared so groups from an earlier open do not remain. GetFiles throws
-            // DirectoryNotFoundException if RecordPath does not exist.
+            // cleared so groups from an earlier open do not remain. A RecordPath that does not
+            // exist yet gives an empty list.
             this.pnl_recordList.Children.Clear();
             Records.Clear();
             DirectoryInfo directoryInfo = new DirectoryInfo(SysConfiguration.RecordPath);
-            FileInfo[] fileInfo = directoryInfo.GetFiles();
+            FileInfo[] fileInfo = directoryInfo.Exists ? directoryInfo.GetFiles() : new FileInfo[0];
             this.AddRecordFileInfo(fileInfo);
 
             // Month groups are added in the order they were first met among the files; no date
