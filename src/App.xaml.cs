@@ -28,10 +28,9 @@ namespace Seeker
         /// </summary>
         private void RunAtStart()
         {
-            string exePath = this.GetType().Assembly.Location;  // 获取上下文可执行程序的路径
+            string path = this.GetType().Assembly.Location;  // 获取上下文可执行程序的路径
             try
             {
-                string path = exePath;
                 // The value name is the file name after the last backslash, e.g.
                 // "C:\Apps\Seeker.exe" gives "Seeker.exe".
                 string name = path.Substring(path.LastIndexOf('\\') + 1);

@@ -21,7 +21,7 @@ namespace Seeker.CustomControl
     {
         public double fs = 96000.0;
         public double q_factor;
-        public double TWO_PI = 6.2831853071795862;
+        public double TWO_PI = 2 * Math.PI;
         public double omega_3;
         public double denom;
         public double omega_c;
@@ -79,7 +79,7 @@ namespace Seeker.CustomControl
         private bool isDrawMarkLineAndCtrlPoint = true;
         private double ctrlPointRadius = 6.0;
         public System.Windows.Forms.Padding _bgMargin = new System.Windows.Forms.Padding(30, 15, 0, 0);
-        private float[] _verMarkValues = new float[11]
+        private float[] _verMarkValues = new float[]
         {
         -6000f,
         -5400f,
@@ -93,7 +93,7 @@ namespace Seeker.CustomControl
         -600f,
         0.0f
         };
-        public float[] VerMarkValues2 = new float[7]
+        public float[] VerMarkValues2 = new float[]
         {
         -180f,
         -120f,
@@ -104,7 +104,7 @@ namespace Seeker.CustomControl
         180f
         };
         private bool isShowPhase = false;
-        private float[] _horMarkValues = new float[11]
+        private float[] _horMarkValues = new float[]
         {
         -6000f,
         -5400f,
@@ -447,21 +447,21 @@ namespace Seeker.CustomControl
         /// </summary>
         public float GetX(double frequen)
         {
-            return (float)((Math.Log(frequen) / Math.Log((double)10) - 1.0) / MaxF * (this.ActualWidth - BgMargin.Left)) + BgMargin.Left;
+            return (float)((Math.Log(frequen) / Math.Log(10) - 1.0) / MaxF * (this.ActualWidth - BgMargin.Left)) + BgMargin.Left;
         }
 
         public float GetY(double db)
         {
             // Linear dB scale with MaxDb at the top. With -18..18, 18 maps to Top, 0 to Top +
             // graphHeight/2 and -18 to Top + graphHeight.
-            return (float)((MaxDb - db) / (MaxDb - MinDb) * (double)this.graphHeight)+ BgMargin.Top;
+            return (float)((MaxDb - db) / (MaxDb - MinDb) * this.graphHeight)+ BgMargin.Top;
         }
 
         public float GetPhaseY(double db)
         {
             // Same layout for phase, with the last VerMarkValues2 entry at the top and the first
             // at the bottom: 180° maps to Top, 0° to the middle and -180° to the bottom.
-            return (float)((this.VerMarkValues2[this.VerMarkValues2.Length-1] - db) / (this.VerMarkValues2[this.VerMarkValues2.Length - 1] -this.VerMarkValues2[0]) * (double)this.graphHeight) + BgMargin.Top;
+            return (float)((this.VerMarkValues2[this.VerMarkValues2.Length-1] - db) / (this.VerMarkValues2[this.VerMarkValues2.Length - 1] -this.VerMarkValues2[0]) * this.graphHeight) + BgMargin.Top;
         }
 
         /// <summary>
@@ -469,14 +469,14 @@ namespace Seeker.CustomControl
         /// </summary>
         public float GetF(double X)
         {
-            return (float)Math.Pow((double)10, ((double)X - BgMargin.Left) * MaxF / (this.ActualWidth - BgMargin.Left) + 1.0);
+            return (float)Math.Pow(10, (X - BgMargin.Left) * MaxF / (this.ActualWidth - BgMargin.Left) + 1.0);
         }
 
         public float GetD(double Y)
         {
             // This is the inverse of GetY only while MinDb == -MaxDb. Y = Top gives -MinDb (18
             // with the defaults), and Y = Top + graphHeight gives -18.
-            return (float)(-((double)(Y- BgMargin.Top) / (double)this.graphHeight * (MaxDb - MinDb) + MinDb));
+            return (float)(-((Y- BgMargin.Top) / this.graphHeight * (MaxDb - MinDb) + MinDb));
         }
 
         
@@ -504,7 +504,7 @@ namespace Seeker.CustomControl
             
             if (!isShowPhase)
             {
-                for (long i = 0L; i < VerMarkValues.Length; i++)
+                for (int i = 0; i < VerMarkValues.Length; i++)
                 {
                     float yPostion = GetY(VerMarkValues[i]);
                     g.DrawLine(new Pen(MarkLineColor, 1), new System.Windows.Point(BgMargin.Left, yPostion), new System.Windows.Point(GetX(20000), yPostion));
@@ -515,7 +515,7 @@ namespace Seeker.CustomControl
             }
             else
             {
-                for (long i = 0L; i < VerMarkValues2.Length; i++)
+                for (int i = 0; i < VerMarkValues2.Length; i++)
                 {
                     float yPostion = GetPhaseY(VerMarkValues2[i]);
                     g.DrawLine(new Pen(MarkLineColor, 1), new System.Windows.Point(BgMargin.Left, yPostion), new System.Windows.Point(GetX(20000), yPostion));
@@ -525,7 +525,7 @@ namespace Seeker.CustomControl
                 }
             }
 
-            for (long i = 0L; i < HorMarkValues.Length; i++)
+            for (int i = 0; i < HorMarkValues.Length; i++)
 
             {
 

@@ -379,10 +379,9 @@ namespace Seeker.CustomControl
         private void OnMouseMove(object sender, MouseEventArgs e)
         {
             e.Handled = true;
-            // Ticks are 100 ns each, so dividing by 10000 gives milliseconds. Steps are applied at
-            // most once per 50 ms. _lastTime starts at 0, so the first move after creation always
-            // passes.
-            var tDuration = (DateTime.Now.Ticks - this._lastTime) / 10000;
+            // Elapsed milliseconds since the last applied step. Steps are applied at most once per
+            // 50 ms. _lastTime starts at 0, so the first move after creation always passes.
+            var tDuration = (DateTime.Now.Ticks - this._lastTime) / TimeSpan.TicksPerMillisecond;
             if (_isMouseDown && tDuration > 50 && e.LeftButton == MouseButtonState.Pressed)
             {
                 var position = e.GetPosition((Knob)sender);

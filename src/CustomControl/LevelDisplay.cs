@@ -255,7 +255,7 @@ namespace Seeker.CustomControl
                 {
                     X = 0,
                     Y = Orientation == orientation.DownToUp ? this.ActualHeight - sta : 0,
-                    Height = Orientation == orientation.DownToUp ? sta : sta,
+                    Height = sta,
                     Width = this.ActualWidth
                 });
 

@@ -169,7 +169,7 @@ namespace Seeker.Views.View
         {
             if ((sender as string).Equals(nameof(SysConfiguration.IsBrightMode)))
             {
-                dsp_peq.MarkForeColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString(SysConfiguration.IsBrightMode ? "#000000" : "#FFFFFF")); ;
+                dsp_peq.MarkForeColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString(SysConfiguration.IsBrightMode ? "#000000" : "#FFFFFF"));
             }
         }
         private void LanguageChanged(object sender, EventArgs e)
@@ -263,7 +263,7 @@ namespace Seeker.Views.View
         }
         private void UpdateEqualizer()
         {
-            Tiger.bas.DspParams.Equalizer_P peq = (Tiger.bas.DspParams.Equalizer_P)MainViewMode.EQUALIZER;
+            Tiger.bas.DspParams.Equalizer_P peq = MainViewMode.EQUALIZER;
             dsp_peq.PeqParam = peq;
             // peq.ChnnIndex must be a valid index into EQCustom.
             MainViewMode.EQCustom[peq.ChnnIndex] = peq.ByPassAll.Value;
@@ -306,9 +306,9 @@ namespace Seeker.Views.View
         /// </summary>
         private void GetData(Tiger.bas.DspParams.Equalizer_P peq)
         {
-            lbl_freq.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Freq.Value / (double)10).ToString("f1");
-            lbl_gain.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Gain.Value / (double)10).ToString("f1");
-            lbl_bw.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].QValue.Value / (double)100).ToString("f2");
+            lbl_freq.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Freq.Value / 10).ToString("f1");
+            lbl_gain.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Gain.Value / 10).ToString("f1");
+            lbl_bw.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].QValue.Value / 100).ToString("f2");
         }
 
         private void RadioButton_CustomChecked(object sender, RoutedEventArgs e)
@@ -418,7 +418,7 @@ namespace Seeker.Views.View
             {
                 if (string.IsNullOrEmpty(text.Text) || !float.TryParse(text.Text, out value))
                 {
-                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Freq.Value / (double)10).ToString("f1");
+                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Freq.Value / 10).ToString("f1");
                 }
                 else
                 {
@@ -431,7 +431,7 @@ namespace Seeker.Views.View
             {
                 if (string.IsNullOrEmpty(text.Text) || !float.TryParse(text.Text, out value))
                 {
-                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Gain.Value / (double)10).ToString("f1");
+                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].Gain.Value / 10).ToString("f1");
                 }
                 else
                 {
@@ -442,7 +442,7 @@ namespace Seeker.Views.View
             {
                 if (string.IsNullOrEmpty(text.Text) || !float.TryParse(text.Text, out value))
                 {
-                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].QValue.Value / (double)10).ToString("f2");
+                    text.Text = ((double)peq.EQFilter[dsp_peq.GdCurrentEqIndex].QValue.Value / 10).ToString("f2");
                 }
                 else
                 {
