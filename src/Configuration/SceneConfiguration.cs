@@ -226,14 +226,14 @@ namespace Seeker.Configuration
         {
             if (!File.Exists(PathUrl))
             {
-                XmlDocument xmlDoc1 = new XmlDocument();
+                XmlDocument xmlDoc = new XmlDocument();
                 // A new file holds only the declaration and an empty SceneConfig root, which the
                 // loop below then reads as zero presets.
-                XmlDeclaration xmldecl = xmlDoc1.CreateXmlDeclaration("1.0", "utf-8", null);
-                xmlDoc1.AppendChild(xmldecl);
-                XmlElement root = xmlDoc1.CreateElement(ParameterName.SceneConfig.ToString());
-                xmlDoc1.AppendChild(root);
-                xmlDoc1.Save(PathUrl);
+                XmlDeclaration xmldecl = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", null);
+                xmlDoc.AppendChild(xmldecl);
+                XmlElement root = xmlDoc.CreateElement(ParameterName.SceneConfig.ToString());
+                xmlDoc.AppendChild(root);
+                xmlDoc.Save(PathUrl);
             }
             // The root element must be named SceneConfig, or SelectSingleNode returns null and
             // this throws.

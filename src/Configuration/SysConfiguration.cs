@@ -43,11 +43,11 @@ namespace Seeker.Configuration
         {
             // Only LangCode, IsBrightMode and RecordPath are written here. The file is read first
             // so other elements in it are kept.
-            XmlDocument singleClientNode = ConfigFileWriteReader.ReadConfig(PathUrl);
-            singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.LangCode.ToString()).InnerText = LangCode;
-            singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsBrightMode.ToString()).InnerText = IsBrightMode.ToString();
-            singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.RecordPath.ToString()).InnerText = RecordPath;
-            ConfigFileWriteReader.SaveConfig(singleClientNode, PathUrl);
+            XmlDocument configDoc = ConfigFileWriteReader.ReadConfig(PathUrl);
+            configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.LangCode.ToString()).InnerText = LangCode;
+            configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsBrightMode.ToString()).InnerText = IsBrightMode.ToString();
+            configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.RecordPath.ToString()).InnerText = RecordPath;
+            ConfigFileWriteReader.SaveConfig(configDoc, PathUrl);
         }
         /// <summary>
         /// 获取配置文件
@@ -58,17 +58,17 @@ namespace Seeker.Configuration
             // after every single value. The saved file at that moment holds whichever values have
             // been assigned so far. A missing element makes SelectSingleNode return null and
             // throws.
-            XmlDocument singleClientNode = ConfigFileWriteReader.ReadConfig(PathUrl);
-            LangCode = singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.LangCode.ToString()).InnerText;
+            XmlDocument configDoc = ConfigFileWriteReader.ReadConfig(PathUrl);
+            LangCode = configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.LangCode.ToString()).InnerText;
             
             // bool.Parse accepts only "True" or "False", in any case, and throws on anything else.
             // Those are the forms bool.ToString writes.
-            IsHaveNoise = bool.Parse(singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveNoise.ToString()).InnerText);
-            IsHaveAns = bool.Parse(singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveAns.ToString()).InnerText);
-            IsHaveDucker = bool.Parse(singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveDucker.ToString()).InnerText);
+            IsHaveNoise = bool.Parse(configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveNoise.ToString()).InnerText);
+            IsHaveAns = bool.Parse(configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveAns.ToString()).InnerText);
+            IsHaveDucker = bool.Parse(configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsHaveDucker.ToString()).InnerText);
             
-            IsBrightMode = bool.Parse(singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsBrightMode.ToString()).InnerText);
-            string rpath = singleClientNode.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.RecordPath.ToString()).InnerText;
+            IsBrightMode = bool.Parse(configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.IsBrightMode.ToString()).InnerText);
+            string rpath = configDoc.SelectSingleNode(XmlElementName.SysConfig.ToString()).SelectSingleNode(XmlElementName.RecordPath.ToString()).InnerText;
             // A stored path is taken only if the folder still exists. Otherwise RecordPath keeps
             // its current value, by default the Records folder under the working directory.
             if (!string.IsNullOrEmpty(rpath)&&System.IO.Directory.Exists(rpath))

@@ -44,7 +44,7 @@ namespace Seeker.CustomControl
         public int MaxFre { get; set; } = 20000;
 
         public bool IsCanMoveFreqGain = true;
-        public bool blnBusi = false;
+        public bool isDrawing = false;
         public double real1;
         public double imag1;
         public double real2;
@@ -485,7 +485,7 @@ namespace Seeker.CustomControl
         {
             // A draw already in progress makes this call return at once. The flag is cleared at
             // the end of the method.
-            if (this.blnBusi)
+            if (this.isDrawing)
             {
                 return;
             }
@@ -493,7 +493,7 @@ namespace Seeker.CustomControl
             // mapping uses ActualWidth.
             this.graphHeight = (int)(ActualHeight - BgMargin.Bottom-BgMargin.Top);
             this.graphWidth = (int)(ActualWidth- BgMargin.Left- BgMargin.Right);
-            this.blnBusi = true;
+            this.isDrawing = true;
             
             if (isDrawRectBackColor)
             {
@@ -544,7 +544,7 @@ namespace Seeker.CustomControl
                 g.DrawText(DrawText(text), new Point(xPostion - xTextWidth / 2, graphHeight + BgMargin.Top + 2));
 
             }
-            this.blnBusi = false;
+            this.isDrawing = false;
         }
 
     }

@@ -277,9 +277,9 @@ namespace Seeker.CustomControl
                 int tDis = Math.Abs(Maximum - Minimun);
 
 
-                double perH = this.ActualWidth / tDis;
+                double perW = this.ActualWidth / tDis;
 
-                double sta = Math.Abs(Value - Minimun) * perH;
+                double sta = Math.Abs(Value - Minimun) * perW;
 
 
                 BitmapSource source = GetVaildImg(IsDefault ? LeftToRightImageSource : LeftToRightImageSource2);

@@ -58,10 +58,10 @@ namespace Seeker.CustomControl
         public long Y;
         public readonly int PtSize = 4;
 
-        public EqLinePoint(long a, long b)
+        public EqLinePoint(long x, long y)
         {
-            this.X = a;
-            this.Y = b;
+            this.X = x;
+            this.Y = y;
         }
 
         public EqLinePoint()
@@ -73,9 +73,9 @@ namespace Seeker.CustomControl
         /// <summary>
         /// Inclusive square test of ±PtSize: a point at (10,10) accepts 6..14 on both axes.
         /// </summary>
-        public bool Within(long a, long b)
+        public bool Within(long x, long y)
         {
-            if (a >= (this.X - this.PtSize) && (b >= this.Y - this.PtSize) && (a <= this.X + this.PtSize) && (b <= this.Y + this.PtSize))
+            if (x >= (this.X - this.PtSize) && (y >= this.Y - this.PtSize) && (x <= this.X + this.PtSize) && (y <= this.Y + this.PtSize))
             {
                 return true;
             }

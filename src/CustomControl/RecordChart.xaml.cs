@@ -41,12 +41,12 @@ namespace Seeker.CustomControl
                 if (sender != null)
                 {
                     List<Point> data = new List<Point>();
-                    byte[] da = (byte[])sender;
+                    byte[] buffer = (byte[])sender;
                     float[] samples;
                     // InDepth 0 or FileFarmat 1 decodes as 16-bit samples. Anything else decodes
                     // as 24-bit samples.
-                    if (Seeker.Views.MainViewMode.MainViewMode.InDepth == 0 || Seeker.Core.NAudioRecordHelper.FileFarmat == 1) { samples = Convert16BitToFloat(da); }
-                    else { samples = Convert24BitToFloat(da); }
+                    if (Seeker.Views.MainViewMode.MainViewMode.InDepth == 0 || Seeker.Core.NAudioRecordHelper.FileFarmat == 1) { samples = Convert16BitToFloat(buffer); }
+                    else { samples = Convert24BitToFloat(buffer); }
                     double width = ActualWidth, height = ActualHeight / 2, x, y_down, y_up;
                     // One sample per pixel column. For example, 4410 samples across 441 px gives
                     // step 10, so column 3 reads sample 30.

@@ -291,7 +291,7 @@ namespace Seeker.Views.MainViewMode
         /// <summary>
         /// EQ对象
         /// </summary>
-        private static Equalizer_P equalizer_s;
+        private static Equalizer_P _equalizer;
 
         /// <summary>
         /// EQ的个数
@@ -1598,7 +1598,7 @@ namespace Seeker.Views.MainViewMode
         {
             get
             {
-                return equalizer_s;
+                return _equalizer;
             }
             set
             {
@@ -1606,7 +1606,7 @@ namespace Seeker.Views.MainViewMode
                 // and raises EqualizerChanged.
                 if (value != null)
                 {
-                    equalizer_s = value;
+                    _equalizer = value;
                     NotifyChanged();
                     EqualizerChanged?.Invoke(value, null);
                 }
